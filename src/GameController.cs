@@ -969,9 +969,8 @@ public class GameController {
 					if (x + fromX < 0 || x + fromX >= width)
 						continue;
 					for (int fromY = -1; fromY <= 1; fromY++) {
-						// Skips offsets with equal x and y, so the cell itself and its (-1,-1) and
-						// (1,1) diagonals are left out.
-						if (fromX == fromY)
+						// Skips the cell itself: all eight neighbours count.
+						if (fromX == fromY && fromX == 0)
 							continue;
 						if (y + fromY < 0 || y + fromY >= height)
 							continue;

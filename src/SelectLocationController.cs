@@ -181,7 +181,7 @@ public class SelectLocationController
         GUIButton bank = new GUIButton("Textures/Interface/Map/Bank", 540f + 120f, 135.5f, null, null, 142f, 142f, 0f - bzLayer);
         bank.OnClick = () =>
         {
-            new BankMenu(() =>
+            new InventoryMenu(() =>
                 {
                     moneyText.text = Settings.money + string.Empty;
                 },

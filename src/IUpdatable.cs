@@ -1,0 +1,3 @@
+public interface IUpdatable {
+	void Update(float deltaTime);
+}
