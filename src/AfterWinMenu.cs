@@ -166,7 +166,9 @@ public class AfterWinMenu
 	/// </summary>
 	public void Destroy(bool useOnEnd = true)
 	{
-		WinMenu.instance.Destroy();
+		// The win screen's own buttons may have closed it already.
+		if (WinMenu.instance != null)
+			WinMenu.instance.Destroy();
 		new WordsController(true);
 
 		// allSize may have kept growing past 1 after the grow-in, so it is clamped before the

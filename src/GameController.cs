@@ -685,9 +685,9 @@ public class GameController {
 			} while (objects[x][y].letter == "-");
 			objects[x][y].letter = "☺";
 		}
-		// Shields go only on inner cells, x 1..4 and y 1..5, over normal letters; this uses up
-		// Settings.shiledsCount. The loop needs at least one normal letter in that area.
-		while (Settings.shiledsCount > 0) {
+		// Settings.shiledsCount shields go only on inner cells, x 1..4 and y 1..5, over normal
+		// letters; the count is kept for a replay. The loop needs at least one normal letter there.
+		for (int shields = Settings.shiledsCount; shields > 0; shields--) {
 			int x, y;
 			do {
 				x = UnityEngine.Random.Range( 1, 5 );
@@ -696,7 +696,6 @@ public class GameController {
 			objects[x][y].letter = "shield3";
 			objects[x][y].type = GUILetter.Type.Standart;
 			objects[x][y].SetTexture();
-			Settings.shiledsCount--;
 		}
 		#endregion
 		#region beforeLevelTargets

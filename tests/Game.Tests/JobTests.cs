@@ -262,6 +262,25 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void Job8_Win_BackStillLeavesAfterTheWinScreensOwnButtonClosedIt() {
+		Start();
+		StartLevel(0);
+		Trace(FindWord(3));
+		Assert.True(Until(() => WinMenu.instance != null, 3));
+		// Its buttons come to rest from 2.1 s to 2.6 s.
+		Wait(2.2f);
+		Tap(Find("$English/Interface/WinMenu/1"));
+		Assert.Null(WinMenu.instance);
+		Assert.True(Until(() => AfterWinMenu.instance != null, 3));
+		Wait(1);
+
+		Tap(Find("Textures/Interface/AfterWinMenu/Back"));
+		Wait(1);
+		Assert.Null(AfterWinMenu.instance);
+		Assert.Equal(Settings.Scene.Menu, Settings.scene);
+	}
+
+	[Fact]
 	public void Job8_Win_NextPlaysTheNextLevel() {
 		WinFirstLevel();
 		GameController won = Game;

@@ -311,6 +311,18 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void Shields_PlacedAgainOnReplay() {
+		Start();
+		OpenLevels(2);
+		StartLevel(2);
+		System.Func<int> shields = () => Enumerable.Range(0, 42).Count(k => Tile(k / 7, k % 7).letter.Contains("shield"));
+		Assert.Equal(1, shields());
+		Settings.replayLevel();
+		Wait(1);
+		Assert.Equal(1, shields());
+	}
+
+	[Fact]
 	public void PowerTile_FourLetterWordMakesOne_ItClearsItsRow() {
 		Start();
 		OpenLevels(1);
