@@ -12,6 +12,11 @@ public class AchievmentGotMenu {
 
 	GUIObject black;
 
+	// Each pop-up steps under keys of its own: Destroy creates the next queued one before it removes
+	// its grow step, and a pop-up may close while the one before it still shrinks.
+	static int count;
+	string key = "AchievemntGotMenu" + count++;
+
 	public AchievmentGotMenu(string achievment,Actions.VoidVoid _onEnd = null,float deltaLayer = 0) {
 		onEnd = _onEnd;
 
@@ -60,7 +65,7 @@ public class AchievmentGotMenu {
 		allSize = 0;
 		bool isScaled = false;
 		Scale(0);
-		UpdateController.AddFixedUpdatable("AchievemntGotMenu",(float f)=>{
+		UpdateController.AddFixedUpdatable(key,(float f)=>{
 			// Scale reaches 1 after the summed steps total 0.5.
 			allSize+= f*2;
 			if (!isScaled) {
@@ -99,15 +104,15 @@ public class AchievmentGotMenu {
 			onEnd();
 		}
 		// The grow callback is removed so it cannot re-raise allSize during the shrink.
-		UpdateController.RemoveFixedUpdatable("AchievemntGotMenu");
-		UpdateController.AddFixedUpdatable("AchievemntGotMenuDestroying",(float f)=>{
+		UpdateController.RemoveFixedUpdatable(key);
+		UpdateController.AddFixedUpdatable(key + "Destroying",(float f)=>{
 			allSize-= f*2;
 			if (allSize <= 0) {
 				foreach (GUIObject obj in objects) {
 					obj.Destroy();
 				}
 				black.Destroy();
-				UpdateController.RemoveFixedUpdatable("AchievemntGotMenuDestroying");
+				UpdateController.RemoveFixedUpdatable(key + "Destroying");
 			}else {
 				Scale(allSize);
 				black.color = new Color(1,1,1,allSize*0.7f);

@@ -169,6 +169,7 @@ public class OptionsMenu
 		{
 			AudioController.instance.CreateAudio("Click");
 			Settings.music = !Settings.music;
+			AudioController.instance.MuteMusic(!Settings.music);
 		};
 
 		objects.Add(music);

@@ -115,7 +115,7 @@ void PrintScreen() {
 		Console.WriteLine(text);
 	}
 	foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
-		if (a.isPlaying && a.clip != null)
+		if (a.isPlaying && !a.mute && a.clip != null)
 			Console.WriteLine("sound " + (a.clip.name.StartsWith("Sounds/") ? a.clip.name.Substring(7) : a.clip.name) + (a.loop ? " loop" : ""));
 }
 

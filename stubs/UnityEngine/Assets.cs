@@ -26,6 +26,7 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip { get; set; }
 		public bool loop { get; set; }
+		public bool mute { get; set; }
 		public bool isPlaying { get; private set; }
 
 		public void Play() => isPlaying = true;

@@ -89,6 +89,22 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void Job3_Options_MusicToggleInALevelSilencesThenBringsBackTheGameplayMusic() {
+		Start();
+		StartLevel(0);
+		Assert.True(Playing("gameplay"));
+		Tap(Find("Textures/Interface/Options"));
+		Wait(1);
+
+		Tap(Find("Textures/Interface/Options/MusicOn"));
+		Assert.False(Playing("gameplay"));
+		Tap(Find("Textures/Interface/Options/MusicOff"));
+		Assert.True(Playing("gameplay"));
+		// The theme the level paused stays paused.
+		Assert.False(Playing("theme"));
+	}
+
+	[Fact]
 	public void Job4_Map_IconsOpenUpToFirstUnplayed_ArrowSlidesEscape() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 120);
@@ -410,6 +426,30 @@ public class JobTests {
 		Wait(1);
 		Assert.NotNull(Find("Textures/Interface/Map/Map"));
 		Assert.Empty(All("Textures/Interface/Achievments/Line"));
+	}
+
+	[Fact]
+	public void Job11_Achievements_TwoFromOneWordEachShownAndTaken_LevelReachesAfterWinPopup() {
+		Start();
+		PlayerPrefs.SetInt("AchievmentProgressStandart1", 22);
+		StartLevel(0);
+
+		// A 4-letter word reaches "Make a 4-letter word" at once and "Remove 25 normal letters" with
+		// its third tile; the win screen queues behind both.
+		Trace(FindWord(4));
+		Assert.True(Until(() => Text("Make a 4-letter word") != null, 3));
+		Wait(1);
+		Tap(Text("Take"));
+		// The next one grows while this one shrinks, and is taken before that has ended.
+		Wait(0.3f);
+		Assert.NotNull(Text("Remove 25 normal letters"));
+		GUIObject take = Get<List<GUIObject>>(AchievmentGotMenu.instance, "objects").Last();
+		Assert.True(take.sizeInMeters.x > 0);
+		Tap(take.gameObject);
+		Assert.Null(AchievmentGotMenu.instance);
+
+		Assert.True(Until(() => AfterWinMenu.instance != null, 5));
+		Assert.Empty(All("Textures/Interface/AchievmentMenu/Background"));
 	}
 
 	[Fact]

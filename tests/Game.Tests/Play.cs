@@ -93,7 +93,7 @@ static class Play {
 	public static GameObject Find(string texture) => All(texture).FirstOrDefault();
 	public static GameObject Text(string text) => Shown().FirstOrDefault(g => g.GetComponent<TextMesh>()?.text == text);
 	public static bool Playing(string sound) =>
-		UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip?.name == "Sounds/" + sound);
+		UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && !a.mute && a.clip?.name == "Sounds/" + sound);
 
 	public static T Get<T>(object o, string field) => (T)(o as Type ?? o.GetType()).GetField(field, all).GetValue(o is Type ? null : o);
 	public static void Set(object o, string field, object value) => (o as Type ?? o.GetType()).GetField(field, all).SetValue(o is Type ? null : o, value);
