@@ -35,7 +35,7 @@ public class AchievmentController {
 		new GUIController();
 		CameraController.ResizeCamera(21.6f, false);
 
-		new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / 50f * 70.295f - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
+		new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / 50f * 50f - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
 
 		Create();
 	}
@@ -287,9 +287,6 @@ public class AchievmentController {
 		//Create achievments
 		List<string> achievments = new List<string>();
 		for(int i = 1; i <= 20; i++){//word
-			achievments.Add("Word" + i);
-		}
-		for(int i = 1; i <= 20; i++){//letters
 			achievments.Add("Word" + i);
 		}
 		for(int i = 1; i <= 6; i++){//standart

@@ -36,7 +36,7 @@ public class AchievmentGotMenu {
 		temp.color = new Color(255,255,255);
 		objects.Add(temp);
 
-		GUIText takeText = new GUIText(Settings.GetText("Take"),-0.1f- deltaLayer,new Vector2(0,-8.15f),new Vector2(0.25f,0.25f),GUIText.FontName.Font5,false,TextAnchor.MiddleCenter);
+		GUIText takeText = new GUIText(Settings.GetText("Take"),-0.1f+ deltaLayer,new Vector2(0,-8.15f),new Vector2(0.25f,0.25f),GUIText.FontName.Font5,false,TextAnchor.MiddleCenter);
 		takeText.color = new Color(255,255,255);
 		objects.Add(takeText);
 

@@ -28,7 +28,7 @@ public class AuthorsMenu
 
 		new SlideController(0, 0, SlideController.Mode.ReadOnly, 3);
 
-		black = new GUIImageAlpha("Textures/Black", -1.1f + deltaLayer, new Vector2(0, 0), new Vector2(CameraController.widthInMeters, CameraController.heightInMeters));
+		black = new GUIImageAlpha("Textures/Black", -1.1f - deltaLayer, new Vector2(0, 0), new Vector2(CameraController.widthInMeters, CameraController.heightInMeters));
 		black.color = new Color(1, 1, 1, 0);
 		// A clickable overlay catches taps so they do not reach the screen behind the pop-up.
 		black.isClickable = true;

@@ -439,7 +439,9 @@ public class GameController {
 		selectedWhiteFalse.Clear();
 		foreach (GUILetter gui in instance.selectedFalse)
 			instance.DeSelect( gui );
-		instance.selectedString = string.Empty;
+		// With no hint letters left the string is the player's, so the hint's end leaves it.
+		if (instance.selectedFalse.Count > 0)
+			instance.selectedString = string.Empty;
 		instance.selectedFalse = new List<GUILetter>();
 	}
 
@@ -954,7 +956,6 @@ public class GameController {
     //действия при удалении слова, комбо, неприятные эффекты
 	private void RemoveWord() {
 		timeIdle = 0;
-		moveObjects = new List<MoveObject>();
 		List<GUILetter> lettersDestroyed = new List<GUILetter>();
 		// selected can grow during this loop as shields and power-up areas join, and the new
 		// entries are processed too, so effects chain.
@@ -1413,6 +1414,9 @@ public class GameController {
 			//Добавить в стринг всё, чтобы только не попадались знаки - и пробел
 			//рисуем стрелочки
 			if (( selected.Count < 1 || IsNear( selected[selected.Count - 1], obj ) )) {
+				// Tracing takes over from a hint being shown: its letters leave the string.
+				if (selected.Count < 1 && selectedFalse.Count > 0)
+					DestroySelectionFalse();
 				AudioController.instance.CreateAudio( "SelectedLetter" );
 				selectedString += obj.letter;
 				obj.sizeInMeters = new Vector2( 3.5f, 3.5f ) * 0.9f;
@@ -1438,7 +1442,8 @@ public class GameController {
 	}
     //выделение буквы подсказки. Частично повторяет логику обычного выделения пальцем (выше)
 	private void SelectFalse(GUILetter obj) {
-		if (isSelectingCell)
+		// The hint adds letters only to a string of its own, not to a word the player traces.
+		if (isSelectingCell || selectedFalse.Count == 0 && selectedString.Length > 0)
 			return;
 		if (selectedFalse.Contains( obj )) {
 			//Удалить все после найденной буквы селектед в стринг и групе и выделить всё остальное, если не пустая все последующие

@@ -34,7 +34,7 @@ public class InventoryMenu : object {
 
 		objects.Add (new GUIImage ("Textures/Interface/Inventory/Window", -1.1f + deltaLayer, new UnityEngine.Vector2 (0, 0), new UnityEngine.Vector2 (-1f, -1f), true));
 
-        GUIText backText = new GUIText (Settings.GetText ("Back"), -0.4f - deltaLayer, new UnityEngine.Vector2 (0, -10.35f), new UnityEngine.Vector2 (0.35f, 0.35f), GUIText.FontName.Font5, false, UnityEngine.TextAnchor.MiddleCenter, false);
+        GUIText backText = new GUIText (Settings.GetText ("Back"), -0.4f + deltaLayer, new UnityEngine.Vector2 (0, -10.35f), new UnityEngine.Vector2 (0.35f, 0.35f), GUIText.FontName.Font5, false, UnityEngine.TextAnchor.MiddleCenter, false);
 		backText.color = new UnityEngine.Color (255f, 255f, 255f);
 
 		GUIButton back = new GUIButton ("Textures/Interface/Button", -1f + deltaLayer, new UnityEngine.Vector2 (0, -10.35f), new UnityEngine.Vector2 (-1f, -1f));

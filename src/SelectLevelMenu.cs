@@ -45,6 +45,9 @@ public class SelectLevelMenu
 		};
 		exit.OnClick = () =>
 		{
+			// A tap while the window already shrinks does nothing.
+			if (instance != this)
+				return;
 			AudioController.instance.CreateAudio("Click");
 			Destroy();
 		};
@@ -98,6 +101,8 @@ public class SelectLevelMenu
 		};
 		play.OnClick = () =>
 		{
+			if (instance != this)
+				return;
 			AudioController.instance.CreateAudio("Click");
 			// The window starts closing, and onEnd runs, before onPlay is called.
 			Destroy(true);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -74,10 +75,10 @@ public class SelectLocationController
         {
             Settings.level = li;
             Settings.levelTargets = new GameController.LevelTargets(levelParams[li][3]);
-            Settings.wordsToAddOnStart = float.Parse(levelParams[li][0]);
-            Settings.emptyChance = float.Parse(levelParams[li][1]);
+            Settings.wordsToAddOnStart = float.Parse(levelParams[li][0], CultureInfo.InvariantCulture);
+            Settings.emptyChance = float.Parse(levelParams[li][1], CultureInfo.InvariantCulture);
             string[] ypts = levelParams[li][2].Split('&');
-            Settings.pointsToStars = new Vector3(float.Parse(ypts[0]), float.Parse(ypts[1]), float.Parse(ypts[2]));
+            Settings.pointsToStars = new Vector3(float.Parse(ypts[0], CultureInfo.InvariantCulture), float.Parse(ypts[1], CultureInfo.InvariantCulture), float.Parse(ypts[2], CultureInfo.InvariantCulture));
             Settings.blockers = new List<Vector2>();
             string[] blocks = levelParams[li][4].Split('&');
             for (int bi = 0; bi < blocks.Length; bi++)
@@ -98,7 +99,7 @@ public class SelectLocationController
                 {
                     continue;
                 }
-                Settings.hintCooldowns.Add(float.Parse(hints[hi]));
+                Settings.hintCooldowns.Add(float.Parse(hints[hi], CultureInfo.InvariantCulture));
             }
             Settings.shiledsCount = int.Parse(levelParams[li][6]);
         };
@@ -114,7 +115,7 @@ public class SelectLocationController
             int level = i;
             // The i / 200 term gives each icon its own depth, so overlapping icons draw in a fixed
             // order.
-            GUIButton levelButton = new GUIButton("Textures/LevelIcon", -1.99f - bgzLayer + i / 200f, new Vector2(float.Parse(buttons[i].Split('&')[0]), float.Parse(buttons[i].Split('&')[1])), new Vector2(-1f, -1f), true,
+            GUIButton levelButton = new GUIButton("Textures/LevelIcon", -1.99f - bgzLayer + i / 200f, new Vector2(float.Parse(buttons[i].Split('&')[0], CultureInfo.InvariantCulture), float.Parse(buttons[i].Split('&')[1], CultureInfo.InvariantCulture)), new Vector2(-1f, -1f), true,
                 () =>
                 {
                     new SelectLevelMenu(level, Settings.GetRecordStars(level), Settings.GetRecordPoints(level),

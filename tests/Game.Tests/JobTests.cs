@@ -205,6 +205,33 @@ public class JobTests {
 	}
 
 	[Fact]
+	public void Job6_Play_WordsTracedBeforeTheTargetPanelAndOverAHint_AreTaken() {
+		Start();
+		PlayerPrefs.SetInt("RecordPoints0", 10);
+		ToMap();
+		OpenLevel(1);
+		Tap(Text("Play"));
+		// A word traced before the target panel came in is scored, and the panel still comes and goes.
+		Wait(0.3f);
+		Trace(FindWord(3));
+		Wait(5);
+		Assert.Equal(3, Removed.Values.Sum());
+		Assert.Null(Find("Textures/Interface/Targets/Background"));
+
+		// Tracing while the hint shows takes over from it: the top line is the traced word alone.
+		List<Vector2> hint = Get<List<Vector2>>(Game, "wordToFind3");
+		Assert.True(Until(() => TopText.Length == 1, 8));
+		List<Vector2> word = FindWord(3, (x, y) => !hint.Contains(new Vector2(x, y)));
+		foreach (Vector2 c in word)
+			Mouse(Cell(c), true);
+		Wait(1);
+		Assert.Equal(Spell(word), TopText);
+		Mouse(Cell(word[^1]), false);
+		Wait(3);
+		Assert.Equal(6, Removed.Values.Sum());
+	}
+
+	[Fact]
 	public void Job7_Skills_RevealShuffleBombSpendOne_NoneLeftOpensShop() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 10);
@@ -413,12 +440,25 @@ public class JobTests {
 		Wait(1);
 		Assert.NotNull(AchievmentController.instance);
 		Assert.Single(All("Textures/Interface/Achievments/Checked"));
+		Assert.Equal(50, All("Textures/Interface/Achievments/Line").Count);
 		Assert.Equal(All("Textures/Interface/Achievments/Line").Count - 1, All("Textures/Interface/Achievments/Coin").Count);
 		Assert.NotNull(Text("Remove 50 normal letters"));
 
 		float y = CameraController.cameraPosition.y;
 		Drag(new Vector2(540, 500), new Vector2(540, 1000), new Vector2(540, 1500));
 		Assert.Equal(y - 20, CameraController.cameraPosition.y, 3);
+		// The list slides down to its last line, as far again after the options menu was closed.
+		for (int i = 0; i < 10; i++)
+			Drag(new Vector2(540, 500), new Vector2(540, 1000), new Vector2(540, 1500));
+		y = CameraController.cameraPosition.y;
+		Assert.InRange(ToScreen(Text("Make a 8-letter word").transform.position).y, 0, 1920);
+		Tap(Find("Textures/Interface/Options"));
+		Wait(1);
+		Tap(Text("Back"));
+		Wait(1);
+		for (int i = 0; i < 10; i++)
+			Drag(new Vector2(540, 500), new Vector2(540, 1000), new Vector2(540, 1500));
+		Assert.Equal(y, CameraController.cameraPosition.y, 3);
 
 		Tap(Find("Textures/Interface/Options"));
 		Wait(1);

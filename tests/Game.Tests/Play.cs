@@ -107,7 +107,7 @@ static class Play {
 	/// <summary>Taps a level's icon where Map.txt puts it and waits for its pop-up.</summary>
 	public static void OpenLevel(int level) {
 		string[] xz = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Map.txt"))[level].Split('&');
-		Tap(ToScreen(new Vector3(float.Parse(xz[0]), 0, float.Parse(xz[1]))));
+		Tap(ToScreen(new Vector3(float.Parse(xz[0], CultureInfo.InvariantCulture), 0, float.Parse(xz[1], CultureInfo.InvariantCulture))));
 		Wait(1);
 	}
 	/// <summary>From the main menu into a level, after its target panel has gone.</summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,8 @@ public class RuleTests {
 
 		// Level 4: "0.6|0.5|100&200&300|15&5&5|0_6&5_6|5&10&15|2", its icon at (4, -5).
 		Start();
+		// A device whose decimal separator is a comma reads the same files.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		OpenLevels(3);
 		ToMap();
 		OpenLevel(3);
