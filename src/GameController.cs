@@ -282,7 +282,7 @@ public class GameController {
 		else
 			score.Add( lt, 1 );
 		int target = Settings.levelTargets.targets[lt];
-		targetTexts[lt].text = score[lt] + " / " + ( target < 10 ? string.Empty : string.Empty ) + target + string.Empty;
+		targetTexts[lt].text = score[lt] + " / " + target;
 
 		//Проверка условий победы
 		CheckScore();
@@ -356,7 +356,7 @@ public class GameController {
 	}
     //обработка кликов
     public static void OnClick(Vector2 position) {
-		Ray touchRay = Camera.main.ScreenPointToRay((Vector3)position);
+		Ray touchRay = Camera.main.ScreenPointToRay(position);
 		RaycastHit touchHit;
 		if (Physics.Raycast(touchRay, out touchHit, 100))
 		{
@@ -368,7 +368,7 @@ public class GameController {
 	}
 	public static void OnButtonDown(Vector2 position)
 	{
-		Ray touchRay = Camera.main.ScreenPointToRay((Vector3)position);
+		Ray touchRay = Camera.main.ScreenPointToRay(position);
 		RaycastHit touchHit;
 		if (Physics.Raycast(touchRay, out touchHit, 100))
 		{
@@ -384,7 +384,7 @@ public class GameController {
 	}
 	public static void OnOver(Vector2 position)
 	{
-		Ray touchRay = Camera.main.ScreenPointToRay((Vector3)position);
+		Ray touchRay = Camera.main.ScreenPointToRay(position);
 		RaycastHit touchHit;
 		if (Physics.Raycast(touchRay, out touchHit, 100))
 		{
@@ -479,7 +479,7 @@ public class GameController {
 			guii.positionInMeters = startPosition - new Vector2( 4.8f, -1.9f ) + new Vector2( num * 2.5f, 0 );
 			guii.isStatic = true;
 			int target = Settings.levelTargets.targets[(LevelTargets.LevelTarget)i];
-			GUITextGROBOLD guit = new GUITextGROBOLD( "0 / " + ( target < 10 ? string.Empty : string.Empty ) + target + string.Empty,
+			GUITextGROBOLD guit = new GUITextGROBOLD( "0 / " + target,
 					-3 - layer,
 					guii.positionInMeters - new Vector2( 0, 1 ),
 					new Vector2( 0.105f, 0.105f ), GUITextGROBOLD.FontName.Font5, true );
@@ -963,7 +963,6 @@ public class GameController {
 			if (IsNormalLetter( selected[j].letter )) {
 				Vector2 v = GetMatrixPosition( selected[j] );
 				int x = (int)v.x;
-				v = GetMatrixPosition( selected[j] );
 				int y = (int)v.y;
 				for (int fromX = -1; fromX <= 1; fromX++) {
 					if (x + fromX < 0 || x + fromX >= width)
@@ -1225,9 +1224,7 @@ public class GameController {
 			}
             //возвращаем слова, которые не удалось разместить
 			if (!containThisWord) {
-				char c;
-				foreach (char ch in word) {
-					c = ch;
+				foreach (char c in word) {
 					for (int j = 0; j < lettersCountSorted.Count; j++) {
 						if (lettersCountSorted[j].Key == c) {
 							lettersCountSorted[j] = new KeyValuePair<char, int>( c, lettersCountSorted[j].Value + 1 );

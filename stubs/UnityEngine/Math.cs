@@ -16,7 +16,7 @@ namespace UnityEngine {
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 		public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
 		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-		public static explicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
+		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
 		public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
