@@ -35,7 +35,7 @@ public class AchievmentController {
 		new GUIController();
 		CameraController.ResizeCamera(21.6f, false);
 
-		new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / 50f * 50f - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
+		new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / GUIObject.pixelsInMeter * achievmentsCount - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
 
 		Create();
 	}
@@ -274,7 +274,7 @@ public class AchievmentController {
 					}
 				);
 			}, () => {
-				new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / 50f * 50f - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
+				new SlideController(new Vector2(0, 0), new Vector2(-(CameraController.heightInMeters / 2f - 5f - ((Texture)ResourcesController.Load("Textures/Interface/SelectLevel/LevelLine", false)).height / GUIObject.pixelsInMeter * achievmentsCount - 24.75f - 3f), CameraController.heightInMeters / 2f), SlideController.Mode.Slide, 3);
 			});
 		};
 
@@ -301,7 +301,7 @@ public class AchievmentController {
 		for(int i = 1; i <= 5; i++){//stars
 			achievments.Add("Stars" + i);
 		}
-		for(int i = 1; i <= 5; i++){//location
+		for(int i = 1; i <= 5; i++){//length
 			achievments.Add("Length" + i);
 		}
 
@@ -311,8 +311,7 @@ public class AchievmentController {
 		}
 	}
 	private string GetAchievmentIcon(string target){
-		string toReturn = "Textures/Interface/Achievments/Got";
-		return toReturn;
+		return "Textures/Interface/Achievments/Got";
 	}
 	public static string GetAchievmentDescription(string target){
 		return Settings.GetText(target + "Description");
