@@ -5,21 +5,21 @@ using UnityEngine;
 /// Pool of letter tiles: a letter that leaves the board is hidden and handed out again.
 /// </summary>
 public class GamePullController {
-	private static List<GameObject> pull = new List<GameObject>();
+	private static List<GameObject> pool = new List<GameObject>();
 
 	public GamePullController() {
-		pull = new List<GameObject>();
+		pool = new List<GameObject>();
 	}
 
 	/// <summary>
 	/// A tile is a clickable quad showing one cell of an 8x8 letter atlas.
 	/// </summary>
 	public static GameObject CreateLetter() {
-		if (pull.Count > 0) {
-			GameObject pulled = pull[pull.Count - 1];
-			pull.RemoveAt(pull.Count - 1);
-			pulled.SetActive(true);
-			return pulled;
+		if (pool.Count > 0) {
+			GameObject pooled = pool[pool.Count - 1];
+			pool.RemoveAt(pool.Count - 1);
+			pooled.SetActive(true);
+			return pooled;
 		}
 		GameObject letter = new GameObject("GUIButtonLetter");
 		letter.transform.rotation = Quaternion.Euler(90, 0, 0);
@@ -31,11 +31,11 @@ public class GamePullController {
 		if (letter == null)
 			return;
 		letter.SetActive(false);
-		pull.Add(letter);
+		pool.Add(letter);
 	}
 	public static void Destroy() {
-		foreach (GameObject letter in pull)
+		foreach (GameObject letter in pool)
 			Object.Destroy(letter);
-		pull.Clear();
+		pool.Clear();
 	}
 }

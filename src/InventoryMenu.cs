@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Shop overlay: a dimming backdrop plus window, back button, coin balance and three buy lines, all
 /// scaled from the camera centre on open and close.
 /// </summary>
-public class InventoryMenu : object {
+public class InventoryMenu {
 
 	public static InventoryMenu instance;
 	private List<GUIObject> objects;
@@ -17,7 +17,7 @@ public class InventoryMenu : object {
 	private GUIObject black;
 	private float allSize;
 
-	public InventoryMenu (Actions.VoidVoid onMoneyChange = null, Actions.VoidVoid _onEnd = null, float deltaLayer = 0) : base () {
+	public InventoryMenu (Actions.VoidVoid onMoneyChange = null, Actions.VoidVoid _onEnd = null, float deltaLayer = 0) {
 
 		AudioController.instance.CreateAudio ("Window", false, false);
 
@@ -61,9 +61,9 @@ public class InventoryMenu : object {
 
 		// Snapshot the full size and offset of every object; Scale multiplies these by 0..1, so
 		// anything added to objects after this loop has no entry and breaks the index pairing.
-		foreach (GUIObject variable in objects) {
-			sizes.Add (variable.sizeInMeters);
-			positions.Add (variable.positionInMeters);
+		foreach (GUIObject obj in objects) {
+			sizes.Add (obj.sizeInMeters);
+			positions.Add (obj.positionInMeters);
 		}
 
 		allSize = 0f;
@@ -163,8 +163,8 @@ public class InventoryMenu : object {
 		UpdateController.AddFixedUpdatable("BankMenuDestroying", delegate (float deltaTime) {
 			allSize -= deltaTime * 2;
 			if (allSize <= 0) {
-				foreach (GUIObject variable in objects) {
-					variable.Destroy ();
+				foreach (GUIObject obj in objects) {
+					obj.Destroy ();
 				}
 
 				black.Destroy ();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// Loading overlay: a spinning image over a dimming backdrop that closes itself once checker
 /// returns true.
 /// </summary>
-public class LoadingMenu : object {
+public class LoadingMenu {
 
 	public static LoadingMenu instance;
 	private List<GUIObject> objects;
@@ -14,7 +14,7 @@ public class LoadingMenu : object {
     private GUIObject black;
 	private float allSize;
 
-	public LoadingMenu (Actions.BoolVoid checker, float deltaLayer = 0) : base () {
+	public LoadingMenu (Actions.BoolVoid checker, float deltaLayer = 0) {
 
 		objects = new List<GUIObject> ();
 		sizes = new List<UnityEngine.Vector2> ();
@@ -27,9 +27,9 @@ public class LoadingMenu : object {
 
 		objects.Add (new GUIImage ("Textures/Interface/Loading", -0.1f + deltaLayer, new UnityEngine.Vector2 (0, 0), new UnityEngine.Vector2 (-1f, -1f), true));
 
-		foreach (GUIObject variable in objects) {
-			sizes.Add (variable.sizeInMeters);
-			positions.Add (variable.positionInMeters);
+		foreach (GUIObject obj in objects) {
+			sizes.Add (obj.sizeInMeters);
+			positions.Add (obj.positionInMeters);
 		}
 
 		allSize = 0f;
@@ -85,8 +85,8 @@ public class LoadingMenu : object {
 		UpdateController.AddFixedUpdatable("LoadingMenuDestroying", delegate (float deltaTime) {
 			allSize -= deltaTime * 2;
 			if (allSize <= 0) {
-				foreach (GUIObject variable in objects) {
-					variable.Destroy ();
+				foreach (GUIObject obj in objects) {
+					obj.Destroy ();
 				}
 
 				black.Destroy ();

@@ -26,7 +26,7 @@ public class OptionsMenu
 		instance = this;
 		onEnd = _onEnd;
 
-		SlideController slide = new SlideController(0, 0, SlideController.Mode.ReadOnly, 3);
+		new SlideController(0, 0, SlideController.Mode.ReadOnly, 3);
 
 		// Full-screen dim layer, placed 0.1 below the window layer. It starts fully transparent
 		// and fades in with allSize.

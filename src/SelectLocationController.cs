@@ -77,8 +77,8 @@ public class SelectLocationController
             Settings.levelTargets = new GameController.LevelTargets(levelParams[li][3]);
             Settings.wordsToAddOnStart = float.Parse(levelParams[li][0], CultureInfo.InvariantCulture);
             Settings.emptyChance = float.Parse(levelParams[li][1], CultureInfo.InvariantCulture);
-            string[] ypts = levelParams[li][2].Split('&');
-            Settings.pointsToStars = new Vector3(float.Parse(ypts[0], CultureInfo.InvariantCulture), float.Parse(ypts[1], CultureInfo.InvariantCulture), float.Parse(ypts[2], CultureInfo.InvariantCulture));
+            string[] starPoints = levelParams[li][2].Split('&');
+            Settings.pointsToStars = new Vector3(float.Parse(starPoints[0], CultureInfo.InvariantCulture), float.Parse(starPoints[1], CultureInfo.InvariantCulture), float.Parse(starPoints[2], CultureInfo.InvariantCulture));
             Settings.blockers = new List<Vector2>();
             string[] blocks = levelParams[li][4].Split('&');
             for (int bi = 0; bi < blocks.Length; bi++)
