@@ -7,7 +7,7 @@ using static Play;
 using Target = GameController.LevelTargets.LevelTarget;
 
 /// <summary>
-/// The rules the jobs rest on: words, scoring, winning, level data, achievements, skills, the shop,
+/// The rules the features rest on: words, scoring, winning, level data, achievements, skills, the shop,
 /// menus, sliding and shields.
 /// </summary>
 public class RuleTests {

@@ -5,13 +5,13 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// One test per job of design.md, each played as the player plays it: taps and drags on the screen.
+/// One test per feature of the game, each played as the player plays it: taps and drags on the screen.
 /// </summary>
-public class JobTests {
+public class FeatureTests {
 	const string buy = "Textures/Interface/Bank/Buy";
 
 	[Fact]
-	public void Job1_Start_OpensMainMenuWithThemeMusic() {
+	public void Start_OpensMainMenuWithThemeMusic() {
 		Start();
 
 		Assert.NotNull(MainMenuController.instance);
@@ -23,7 +23,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job2_MainMenu_OptionsAuthorsBackAndPlay() {
+	public void MainMenu_OptionsAuthorsBackAndPlay() {
 		Start();
 
 		Tap(Text("Options"));
@@ -54,7 +54,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job3_Options_LanguageAndTogglesFollowAndAreKept() {
+	public void Options_LanguageAndTogglesFollowAndAreKept() {
 		Start();
 		Tap(Text("Options"));
 		Wait(1);
@@ -89,7 +89,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job3_Options_MusicToggleInALevelSilencesThenBringsBackTheGameplayMusic() {
+	public void Options_MusicToggleInALevelSilencesThenBringsBackTheGameplayMusic() {
 		Start();
 		StartLevel(0);
 		Assert.True(Playing("gameplay"));
@@ -105,7 +105,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job4_Map_IconsOpenUpToFirstUnplayed_ArrowSlidesEscape() {
+	public void Map_IconsOpenUpToFirstUnplayed_ArrowSlidesEscape() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 120);
 		PlayerPrefs.SetInt("RecordPoints1", 80);
@@ -138,7 +138,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job5_LevelPopup_ShowsRecord_CloseCloses_PlayStarts() {
+	public void LevelPopup_ShowsRecord_CloseCloses_PlayStarts() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 150);
 		PlayerPrefs.SetInt("RecordStars0", 2);
@@ -166,7 +166,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job6_Play_TracedWordShownRemovedScoredRefilled_NonWordLetGo_IdleHint() {
+	public void Play_TracedWordShownRemovedScoredRefilled_NonWordLetGo_IdleHint() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 10);
 		StartLevel(1);
@@ -205,7 +205,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job6_Play_WordsTracedBeforeTheTargetPanelAndOverAHint_AreTaken() {
+	public void Play_WordsTracedBeforeTheTargetPanelAndOverAHint_AreTaken() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 10);
 		ToMap();
@@ -232,7 +232,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job7_Skills_RevealShuffleBombSpendOne_NoneLeftOpensShop() {
+	public void Skills_RevealShuffleBombSpendOne_NoneLeftOpensShop() {
 		Start();
 		PlayerPrefs.SetInt("RecordPoints0", 10);
 		PlayerPrefs.SetInt("Skill1", 1);
@@ -282,7 +282,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job8_Win_StarsRecordsWinScreenAfterWinPopup_BackToMap() {
+	public void Win_StarsRecordsWinScreenAfterWinPopup_BackToMap() {
 		string word = WinFirstLevel();
 		SelectLocationController map = SelectLocationController.instance;
 
@@ -305,7 +305,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job8_Win_BackStillLeavesAfterTheWinScreensOwnButtonClosedIt() {
+	public void Win_BackStillLeavesAfterTheWinScreensOwnButtonClosedIt() {
 		Start();
 		StartLevel(0);
 		Trace(FindWord(3));
@@ -324,7 +324,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job8_Win_NextPlaysTheNextLevel() {
+	public void Win_NextPlaysTheNextLevel() {
 		WinFirstLevel();
 		GameController won = Game;
 
@@ -339,7 +339,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job8_Win_ReplayPlaysTheSameLevelAgain() {
+	public void Win_ReplayPlaysTheSameLevelAgain() {
 		WinFirstLevel();
 		GameController won = Game;
 
@@ -353,7 +353,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job9_GameOptions_ContinueCloses_ToLevelsAndEscapeLeaveForMap() {
+	public void GameOptions_ContinueCloses_ToLevelsAndEscapeLeaveForMap() {
 		Start();
 		StartLevel(0);
 		GameController game = Game;
@@ -387,7 +387,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job10_Shop_InventoryAndBankSellSkillsForCoins() {
+	public void Shop_InventoryAndBankSellSkillsForCoins() {
 		Start();
 		ToMap();
 
@@ -414,7 +414,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_Achievements_ReachedInPlayPaysOnceShowsPopupAndScreenListsIt() {
+	public void Achievements_ReachedInPlayPaysOnceShowsPopupAndScreenListsIt() {
 		Start();
 		PlayerPrefs.SetInt("AchievmentProgressStandart1", 22);
 		StartLevel(0);
@@ -469,7 +469,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_Achievements_TwoFromOneWordEachShownAndTaken_LevelReachesAfterWinPopup() {
+	public void Achievements_TwoFromOneWordEachShownAndTaken_LevelReachesAfterWinPopup() {
 		Start();
 		PlayerPrefs.SetInt("AchievmentProgressStandart1", 22);
 		StartLevel(0);
@@ -493,7 +493,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job12_Progress_SurvivesRestart() {
+	public void Progress_SurvivesRestart() {
 		Start();
 		ToMap();
 		Tap(Find("Textures/Interface/Options"));
