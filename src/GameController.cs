@@ -751,8 +751,8 @@ public class GameController {
 	}
 	//находим позиции в матрице букв
 	private Vector2 GetMatrixPosition(GUILetter l) {
-		for (int i = 0; i < 6; i++)
-			for (int j = 0; j < 7; j++)
+		for (int i = 0; i < width; i++)
+			for (int j = 0; j < height; j++)
 				if (objects[i][j] == l)
 					return new Vector2( i, j );
 		return new Vector2( -100, -100 );
@@ -764,7 +764,7 @@ public class GameController {
 		Vector2 s = new Vector2( -CameraController.widthInMeters / 2 - 1, cool.positionInMeters.y );
 		Vector2 e = new Vector2( CameraController.widthInMeters / 2 + 1, cool.positionInMeters.y );
 		LightningController.Attack( s, e, -1.5f, 0.5f );
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < width; i++)
 			if (!selected.Contains( objects[i][y] ))
 				selected.Add( objects[i][y] );
 	}
@@ -779,10 +779,10 @@ public class GameController {
 		s = new Vector2( cool.positionInMeters.x, -CameraController.heightInMeters / 2 - 1 );
 		e = new Vector2( cool.positionInMeters.x, CameraController.heightInMeters / 2 + 1 );
 		LightningController.Attack( s, e, -1.5f, 0.5f );
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < width; i++)
 			if (!selected.Contains( objects[i][y] ))
 				selected.Add( objects[i][y] );
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < height; i++)
 			if (!selected.Contains( objects[x][i] ))
 				selected.Add( objects[x][i] );
 	}
@@ -803,10 +803,10 @@ public class GameController {
 		s = new Vector2( cool.positionInMeters.x + CameraController.widthInMeters / 2 - 1, cool.positionInMeters.y + CameraController.heightInMeters - 1 );
 		e = new Vector2( cool.positionInMeters.x - CameraController.widthInMeters / 2 + 1, cool.positionInMeters.y - CameraController.heightInMeters + 1 );
 		LightningController.Attack( s, e, -1.5f, 0.5f );
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < width; i++)
 			if (!selected.Contains( objects[i][y] ))
 				selected.Add( objects[i][y] );
-		for (int i = 0; i < 7; i++)
+		for (int i = 0; i < height; i++)
 			if (!selected.Contains( objects[x][i] ))
 				selected.Add( objects[x][i] );
 		// i runs from -7 to 7, so every diagonal cell is reached; cells off the grid are skipped.
@@ -829,7 +829,7 @@ public class GameController {
 	private bool IsOnlyFallingDown(int x, int y) {
 		if (y < 0 || x < 0 || x >= width  || objects[x][y].gameObject != null && ( objects[x][y].letter == "-" || objects[x][y].letter.Contains( "shield" ) ))
 			return true;
-		for (int i = y; i < 7; i++) {
+		for (int i = y; i < height; i++) {
 			if (objects[x][i].letter == "-" || objects[x][i].letter.Contains( "shield" ))
 				return false;
 			if (moveDownLettersMap[x][i])
@@ -1312,7 +1312,7 @@ public class GameController {
 		return IsHereAWord(x,y, WordsController.instance.NextState(0,' '));
 	}
     //находит слова длиной 3/4/5
-	private List<Vector2> IsHereAWord(int x, int y, int state, int length = 0, string wordq = "") {
+	private List<Vector2> IsHereAWord(int x, int y, int state, int length = 0, string word = "") {
 		List<Vector2> ans = new List<Vector2>();
 
 		if (length >= 3) {
@@ -1333,7 +1333,7 @@ public class GameController {
 					continue;
 				if (map[x + fromX][y + fromY] == " " && IsNormalLetter( objects[x + fromX][y + fromY].letter )) {
 					int state1 = WordsController.instance.NextState( state, objects[x + fromX][y + fromY].letter[0] );
-					ans = (state1 == -1 ? null : IsHereAWord( x + fromX, y + fromY, state1, length + 1, wordq + objects[x + fromX][y + fromY].letter ));
+					ans = (state1 == -1 ? null : IsHereAWord( x + fromX, y + fromY, state1, length + 1, word + objects[x + fromX][y + fromY].letter ));
 					if (state1 != -1 && ans != null) {
 						ans.Insert( 0, new Vector2( x + fromX, y + fromY ) );
 						return ans;
